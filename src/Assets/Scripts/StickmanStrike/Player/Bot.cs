@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Assets.Scripts.StickmanStrike.Player
+{
+    public class Bot : global::StickmanStrike.Player.Player
+    {
+    }
+}

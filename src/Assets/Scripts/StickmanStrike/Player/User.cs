@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.Scripts.StickmanStrike.Player
+{
+    public class User : global::StickmanStrike.Player.Player
+    {
+
+    }
+}

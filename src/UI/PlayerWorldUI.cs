@@ -1,0 +1,50 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UI {
+	public class PlayerWorldUI : MonoBehaviour {
+
+		public enum Type {
+			LocationLink,
+			LootInterface
+		}
+
+		public Type type;
+
+		public bool active;
+
+		public float showDistance = 10;
+		
+		// Use this for initialization
+		void Start () {
+			
+			SetActiveForChildren(false);
+			
+		}
+
+		private new void Update () {
+
+			var showLootInterface = type == Type.LootInterface && !Battle.ShowLootInterface;
+			
+			
+			var show = true;
+			if (View.Location.Instance != null && View.Location.Instance.playerView != null) {
+				show = (View.Location.Instance.playerView.transform.position - transform.position).magnitude > showDistance;
+			}
+
+			if (active == (show || showLootInterface)) {
+				SetActiveForChildren(!active);
+			}
+			
+		}
+
+		void SetActiveForChildren(bool isActive) {
+			active = isActive;
+			foreach (Transform child in transform) {
+				child.gameObject.SetActive(isActive);
+			}
+		}
+		
+	}
+}

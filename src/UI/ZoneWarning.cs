@@ -1,0 +1,27 @@
+using Model;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UI {
+	public class ZoneWarning : MonoBehaviour {
+
+		public Text Text;
+
+		private new void Update() {
+
+			var sector = Controller.Game.Instance.GetCurrentSector();
+
+			var alpha = 0f;
+
+			if (sector.state != SectorState.NoDamage) {
+				alpha = 0.5f + Mathf.Sin(Time.time * 5) / 2;
+			}
+			
+			var c = Text.color;
+			c.a = alpha;
+			Text.color = c;
+
+		}
+
+	}
+}
