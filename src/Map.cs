@@ -24,7 +24,7 @@ public class Map : MessagingBehaviour
     {
         switch (e)
         {
-            case Controller.Game.Event.RestartLocation:
+            case Controller.Game.Event.LocationChanged:
                 Setup();
                 break;
             default:
@@ -34,7 +34,7 @@ public class Map : MessagingBehaviour
 
     public void Setup()
     {
-        if (Panel == null || CellPrefab == null || Game.instance == null || Game.instance.State == Game.GameState.None)
+        if (Panel == null || CellPrefab == null || Game.instance == null || Game.instance.State == Game.GameState.Init)
         {
             return;
         }

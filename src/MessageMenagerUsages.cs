@@ -11,9 +11,11 @@ using Model;
 using View;
 using Assets.Scripts;
 using UI;
-using UI.Battle;
-using Controller.Game;
-using Controller.Player;
+using static UI.Battle;
+using static Controller.Game;
+using static Controller.Player;
+using LocationLink = View.LocationLink;
+using InventoryItem = UI.InventoryItem;
 
 public static class MessageMenagerUsages
 {

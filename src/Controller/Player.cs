@@ -10,6 +10,7 @@ using Model;
 using UI;
 using UnityEngine;
 using View;
+using LocationLink = View.LocationLink;
 
 namespace Controller
 {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.Events;
-using Utils;
+using static Utils;
 
 namespace ScriptedAnimations
 {

@@ -1,4 +1,4 @@
-using Controller.Player;
+using static Controller.Player;
 using MessageSystem;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -16,7 +16,7 @@ namespace UI
         [Subscribe]
         public void OnLocationChange(Controller.Game.Event e)
         {
-            if (e == Controller.Game.Event.RestartLocation)
+            if (e == Controller.Game.Event.LocationChanged)
             {
                 Setup();
             }

@@ -44,7 +44,7 @@ namespace UI
         [Subscribe]
         public void OnLocationChange(Controller.Game.Event e)
         {
-            if (e == Controller.Game.Event.RestartLocation)
+            if (e == Controller.Game.Event.LocationChanged)
             {
                 var player = FindObjectsOfType<View.Character>().ToList().Find(c => c.isPlayer);
                 Player = player != null ? player.transform : null;
@@ -63,7 +63,7 @@ namespace UI
             {
                 LootBoxes = LootBoxes.Where(l => l != null).ToList();
             }
-            var activeBoxes = LootBoxes.Where(lootBox => lootBox.lootbox.type == Model.Lootbox.Type.Simple 
+            var activeBoxes = LootBoxes.Where(lootBox => lootBox.lootbox.type == Model.LootBox.Type.Loot 
             && (lootBox.transform.position - Player.position).magnitude <= Distance).ToList();
             activeBoxes.ForEach(l => l.AutoTakeAll());
             Setup(activeBoxes.Any(l => l.lootbox.inventory.items.Any(i => i.value > 0)));

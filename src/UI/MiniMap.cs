@@ -31,7 +31,7 @@ namespace UI {
 
 		public void Setup() {
 
-			if (Controller.Game.Instance.GameModel == null || Controller.Game.Instance.GameModel.State == Game.GameState.Menu) {
+			if (Controller.Game.Instance.GameModel == null || Controller.Game.Instance.GameModel.State == Game.GameState.Init) {
 				return;
 			}
 

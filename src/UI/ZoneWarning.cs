@@ -13,7 +13,7 @@ namespace UI {
 
 			var alpha = 0f;
 
-			if (sector.state != SectorState.NoDamage) {
+			if (sector.state != Sector.State.Open) {
 				alpha = 0.5f + Mathf.Sin(Time.time * 5) / 2;
 			}
 			

@@ -1,4 +1,4 @@
-using Model.Weapon;
+using static Model.Weapon;
 using View.Avatar;
 using UnityEngine;
 
