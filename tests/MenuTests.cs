@@ -182,7 +182,7 @@ namespace Tests
             {
                 Host.Load(() => new GameObject("Pile").AddComponent<Pile>().url = $"http://127.0.0.1:{port}{path}");
                 var before = served;
-                for (var frame = 0; frame < 1000 && !Engine.QuitRequested && (served == before || frame < 50); frame++)
+                for (int frame = 0, after = 0; frame < 5000 && after < 100 && !Engine.QuitRequested; frame++, after += served == before ? 0 : 1)
                 {
                     Engine.Frame(0.02f);
                     Thread.Sleep(2);
