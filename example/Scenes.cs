@@ -169,7 +169,7 @@ namespace Example
             worldUI.type = PlayerWorldUI.Type.LootInterface;
             worldUI.showDistance = 3;
             box.Window = Obj("Window", worldUI.transform, 0, 2);
-            box.itemsPanel = box.Window.AddComponent<RectTransform>() as RectTransform;
+            box.itemsPanel = box.Window.AddComponent<RectTransform>();
             box.itemPrefab = item;
             return box;
         }
@@ -191,13 +191,17 @@ namespace Example
             weapon.sprite = Add<Image>("Icon", weapon.transform);
             weapon.text = Label("Ammo", weapon.transform);
             weapon.slotName = Label("Slot", weapon.transform);
-            Add<AliveCharactersCount>("Alive", controls.transform).Text = Label("Text", controls.transform.GetChild(2));
-            Add<KilledCharactersCount>("Killed", controls.transform).Text = Label("Text", controls.transform.GetChild(3));
+            var alive = Add<AliveCharactersCount>("Alive", controls.transform);
+            alive.Text = Label("Text", alive.transform);
+            var killed = Add<KilledCharactersCount>("Killed", controls.transform);
+            killed.Text = Label("Text", killed.transform);
             var waveTimer = Add<WaveTimer>("WaveTimer", controls.transform);
             waveTimer.Text = Label("Text", waveTimer.transform);
             waveTimer.BG = waveTimer.gameObject.AddComponent<Image>();
-            Add<StartTimeout>("StartTimeout", controls.transform).Text = Label("Text", controls.transform.GetChild(5));
-            Add<ZoneWarning>("ZoneWarning", controls.transform).Text = Label("Text", controls.transform.GetChild(6));
+            var timeout = Add<StartTimeout>("StartTimeout", controls.transform);
+            timeout.Text = Label("Text", timeout.transform);
+            var warning = Add<ZoneWarning>("ZoneWarning", controls.transform);
+            warning.Text = Label("Text", warning.transform);
             foreach (var side in new[] { LocationBorder.Type.Left, LocationBorder.Type.Right })
             {
                 var worldSide = Add<WorldSide>("WorldSide" + side, controls.transform);
@@ -230,7 +234,7 @@ namespace Example
             cell.gameObject.AddComponent<LayoutElement>();
             cell.bg = cell.gameObject.AddComponent<Image>();
             cell.current = Add<Image>("Current", cell.transform);
-            cell.Pointer = Obj("Pointer", cell.transform).AddComponent<RectTransform>() as RectTransform;
+            cell.Pointer = Obj("Pointer", cell.transform).AddComponent<RectTransform>();
             cell.warningBG = Blank("Warning");
             cell.closedBG = Blank("Closed");
             cell.wayPointLeft = WayPoint("Left", cell.transform, -50, 0);
@@ -238,7 +242,7 @@ namespace Example
             cell.wayPointTop = WayPoint("Top", cell.transform, 0, 50);
             cell.wayPointDown = WayPoint("Down", cell.transform, 0, -50);
             var miniMap = Add<MiniMap>("MiniMap", controls.transform);
-            miniMap.Content = Obj("Content", miniMap.transform).AddComponent<RectTransform>() as RectTransform;
+            miniMap.Content = Obj("Content", miniMap.transform).AddComponent<RectTransform>();
             MapView("Cells", miniMap.Content, cell, true);
 
             var battle = Add<UI.Battle>("Battle", hud.transform);
@@ -267,7 +271,7 @@ namespace Example
 
         static RectTransform WayPoint(string name, Transform parent, float x, float y)
         {
-            var point = Obj(name, parent).AddComponent<RectTransform>() as RectTransform;
+            var point = Obj(name, parent).AddComponent<RectTransform>();
             point.anchoredPosition = new Vector2(x, y);
             return point;
         }
@@ -275,7 +279,7 @@ namespace Example
         static Map MapView(string name, Transform parent, MapCell cell, bool isMiniMap)
         {
             var map = Add<Map>(name, parent);
-            map.Panel = map.gameObject.AddComponent<RectTransform>() as RectTransform;
+            map.Panel = map.gameObject.AddComponent<RectTransform>();
             map.CellPrefab = cell;
             map.isMiniMap = isMiniMap;
             return map;

@@ -115,9 +115,11 @@ namespace Tests
             player.inventory.items.Add(Item(Model.InventoryItem.Type.Ammo, Model.Weapon.WeaponType.Pistol, 4));
             Host.Run(1);
 
+            player.Reload();
             player.Shoot(Vector3.zero, Vector3.right);
             player.Shoot(Vector3.zero, Vector3.right);
             Assert.Equal(1, player.WeaponAmmoLoaded());
+            Assert.False(player.isReloading);
             Host.Run(0.6f);
             player.Shoot(Vector3.zero, Vector3.right);
             Assert.True(player.isReloading);
