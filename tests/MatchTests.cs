@@ -131,6 +131,11 @@ namespace Tests
             var chest = Host.Find<View.Lootbox>(l => l.lootbox.type == LootBox.Type.Chest);
             Assert.Contains(chest.lootbox.inventory.items, i => i.weaponType == Model.Weapon.WeaponType.Ak);
             Assert.Equal(0.4f * 40, chest.transform.position.x, 3);
+            chest.TakeAll();
+            Host.Run(0.1f);
+            Assert.True(chest);
+            Assert.Empty(chest.lootbox.inventory.items);
+            Assert.Equal(Model.Weapon.WeaponType.Ak, player.Weapons[1].weaponType);
         }
 
         [Fact]
@@ -267,6 +272,8 @@ namespace Tests
             Assert.Contains(Host.Find<Map>(m => m.isMiniMap).cells, c => c.Sector.id == 6 && c.current.color == Color.white);
 
             player.position = 0.1f;
+            player.Changed();
+            Assert.True(Host.Find<LocationChangeButton>().Button.activeSelf);
             Host.Find<LocationChangeButton>().Activate();
             Host.Run(0.2f);
             Assert.Equal(5, player.sector);

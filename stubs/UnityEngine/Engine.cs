@@ -110,7 +110,8 @@ namespace UnityEngine
                 rect.owner = go;
                 go.components[go.components.IndexOf(old)] = rect;
                 go.transform = rect;
-                if (old.parent != null) { old.parent.children[old.parent.children.IndexOf(old)] = rect; typeof(Transform).GetField("parentTransform", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(rect, old.parent); }
+                rect.parentTransform = old.parent;
+                if (old.parent != null) old.parent.children[old.parent.children.IndexOf(old)] = rect;
                 foreach (Transform child in old) child.SetParent(rect, false);
                 rect.localPosition = old.localPosition; rect.localRotation = old.localRotation; rect.localScale = old.localScale;
                 return rect;
