@@ -221,7 +221,7 @@ namespace UnityEngine
             var go = new GameObject(source.gameObject.name);
             go.active = source.gameObject.active;
             map[source.gameObject] = go;
-            if (source is RectTransform rect) ((RectTransform)go.AddComponent<RectTransform>()).sizeDelta = rect.sizeDelta;
+            if (source is RectTransform rect) go.AddComponent<RectTransform>().sizeDelta = rect.sizeDelta;
             map[source] = go.transform;
             foreach (var c in source.gameObject.components.Where(x => !(x is Transform)))
             {
