@@ -34,7 +34,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public bool isPlaying { get; private set; }
         /// <summary>The stand-in's own record of the clips that PlayOneShot played.</summary>
         public readonly List<AudioClip> playedOneShots = new List<AudioClip>();
