@@ -131,10 +131,10 @@ namespace UnityEngine
             foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 var t = f.FieldType;
-                if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(c) != null) continue;
+                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(c) != null) continue;
                 if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
                 else if ((t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || typeof(UnityEventBase).IsAssignableFrom(t)
-                         || (t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t != typeof(string)))
+                         || (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t != typeof(string)))
                 {
                     if (!t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(t));
                 }
@@ -207,7 +207,7 @@ namespace UnityEngine
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)).ToList())
             {
                 foreach (var f in pair.Key.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-                    if (!f.IsInitOnly && !f.IsNotSerialized) f.SetValue(pair.Value, CopyValue(f.GetValue(pair.Key), map));
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute))) f.SetValue(pair.Value, CopyValue(f.GetValue(pair.Key), map));
                 if (pair.Key is Behaviour b) ((Behaviour)pair.Value).enabledValue = b.enabledValue;
             }
             if (placed) { copy.transform.position = position; copy.transform.rotation = rotation; }
