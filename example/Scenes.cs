@@ -71,7 +71,7 @@ namespace Example
             };
             controller.InventoryLimits = new[]
             {
-                new Game.InventoryLimit { type = Model.InventoryItem.Type.Weapon, limit = 2 },
+                new Game.InventoryLimit { type = Model.InventoryItem.Type.Weapon, limit = 30 },
                 new Game.InventoryLimit { type = Model.InventoryItem.Type.Ammo, limit = 200 },
                 new Game.InventoryLimit { type = Model.InventoryItem.Type.Medkit, limit = 3 }
             };

@@ -129,13 +129,20 @@ namespace Tests
             Assert.Equal(1, player.killed);
             Assert.Equal("1", Host.Find<KilledCharactersCount>().Text.text);
             var chest = Host.Find<View.Lootbox>(l => l.lootbox.type == LootBox.Type.Chest);
-            Assert.Contains(chest.lootbox.inventory.items, i => i.weaponType == Model.Weapon.WeaponType.Ak);
+            Assert.Equal(5, chest.lootbox.inventory.items.Find(i => i.weaponType == Model.Weapon.WeaponType.Ak).value);
             Assert.Equal(0.4f * 40, chest.transform.position.x, 3);
             chest.TakeAll();
             Host.Run(0.1f);
             Assert.True(chest);
             Assert.Empty(chest.lootbox.inventory.items);
             Assert.Equal(Model.Weapon.WeaponType.Ak, player.Weapons[1].weaponType);
+
+            var sector = player.sector;
+            player.ChangeSector((sector + 1) % 16, 0.5f);
+            Host.Run(0.2f);
+            player.ChangeSector(sector, 0.5f);
+            Host.Run(0.2f);
+            Assert.Contains(Object.FindObjectsOfType<View.Lootbox>(), l => l.lootbox == chest.lootbox);
         }
 
         [Fact]
@@ -156,6 +163,14 @@ namespace Tests
             Assert.True(bots.First(b => b.character == walker).IsDesidedToMove);
             Assert.True(walker.position < 0.97f);
             Assert.True(Object.FindObjectsOfType<View.Character>().First(v => v.character == shooter).GetComponentInChildren<View.Avatar.Weapon>().Animator.GetBool("Shoot"));
+
+            shooter.Suffer(100);
+            walker.Suffer(100);
+            var chest = Model.Game.instance.lootboxes.Last(b => b.type == LootBox.Type.Chest).inventory.items;
+            var before = chest.Select(i => (i.weaponType, i.value)).ToList();
+            Host.Run(26);
+            Assert.Equal(before, chest.Select(i => (i.weaponType, i.value)));
+            Assert.Equal(new[] { Model.Weapon.WeaponType.Pistol, Model.Weapon.WeaponType.Fist }, walker.Weapons.Select(w => w.weaponType));
         }
 
         [Fact]
@@ -178,9 +193,13 @@ namespace Tests
             Assert.Equal(8, player.WeaponAmmoStored());
 
             Host.Find<Health>().Heal();
+            Button(Controller.Player.ActionType.Heal).OnPointerClick(Pointer);
             Button(Controller.Player.ActionType.Left).OnPointerDown(Pointer);
             Host.Run(0.1f);
             Assert.False(player.isHealing);
+            Host.Run(5.1f);
+            Assert.Equal(80, player.hp);
+            Assert.Equal(1, player.inventory.items.Find(i => i.type == Model.InventoryItem.Type.Medkit).value);
             Button(Controller.Player.ActionType.ChangeWeapon).OnPointerClick(Pointer);
             Assert.Equal(1, player.ActiveWeaponSlot);
         }
@@ -292,7 +311,9 @@ namespace Tests
         {
             var player = Host.StartMatch();
             Host.Run(3);
+            Model.Game.instance.Map.Sectors[player.sector].state = Sector.State.Closed;
             foreach (var other in Model.Game.instance.Characters.Where(c => !c.isPlayer)) other.Suffer(100);
+            var hp = player.hp;
             Host.Run(0.1f);
 
             Assert.Equal(Model.Game.GameState.Over, Model.Game.instance.State);
@@ -304,6 +325,9 @@ namespace Tests
             Assert.Equal(Color.white, result.Medal.color);
             Assert.Equal("0:03", result.Lifetime.text);
             Assert.Equal("0", result.Kills.text);
+
+            Host.Run(2);
+            Assert.Equal(hp, player.hp);
         }
 
         [Fact]
@@ -394,10 +418,19 @@ namespace Tests
             Assert.Equal(1, Time.timeScale);
 
             var game = Controller.Game.Instance;
+            var errors = new System.IO.StringWriter();
+            var stderr = System.Console.Error;
+            System.Console.SetError(errors);
             Click(UI.Battle.Event.Restart);
             Host.Run(0.1f);
+            System.Console.SetError(stderr);
+            Assert.Equal("", errors.ToString());
             Assert.NotSame(game, Controller.Game.Instance);
             Assert.Equal(Model.Game.GameState.Play, Model.Game.instance.State);
+
+            Host.Run(5);
+            Button(Controller.Player.ActionType.ChangeWeapon).OnPointerClick(Pointer);
+            Assert.Equal(1, Controller.Game.Instance.Player().ActiveWeaponSlot);
         }
     }
 }

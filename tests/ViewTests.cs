@@ -126,7 +126,7 @@ namespace Tests
         public void ScriptedAnimationPlaysItsSteps()
         {
             var values = new System.Collections.Generic.List<Vector3>();
-            var fired = 0;
+            int fired = 0, completed = 0;
             Host.Load(() =>
             {
                 var animation = Add<ScriptedAnimation>("Animation");
@@ -143,6 +143,7 @@ namespace Tests
                 var adapter = animation.gameObject.AddComponent<FloatToVector3>();
                 adapter.Target.AddListener(values.Add);
                 animation.OnValueChange.AddListener(adapter.Set);
+                animation.OnComplete.AddListener(() => completed++);
             });
 
             Host.Find<ScriptedAnimation>().Run();
@@ -154,6 +155,7 @@ namespace Tests
             Host.Run(1);
             Assert.Equal(1, fired);
             Assert.Equal(Vector3.one, values.Last());
+            Assert.Equal(1, completed);
         }
 
         [Fact]

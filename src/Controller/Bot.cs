@@ -49,7 +49,6 @@ namespace Controller
       if (Time.time - 5 < character.birthTime) {
         return;
       }
-      SetWeapon();
       IsDesidedToMove = false;
       IsDesidedToShoot = false;
 
@@ -57,6 +56,7 @@ namespace Controller
       {
         return;
       }
+      SetWeapon();
 		
       var pos = View.Location.modelPositionToWorld(character.position, character.sector);
       var enemies = Model.Game.instance.CharactersAlive

@@ -36,6 +36,7 @@ namespace Controller
       while (state != State.End)
       {
         yield return new WaitForSeconds(Game.Instance.waveTime);
+        if (state == State.End) yield break;
         Close();
       }
     }
@@ -66,6 +67,7 @@ namespace Controller
       while (state != State.End)
       {
         yield return new WaitForSeconds(1);
+        if (state == State.End) yield break;
         Damage();
       }
     }

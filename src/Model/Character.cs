@@ -100,6 +100,7 @@ namespace Model
 
         public void Heal()
         {
+            if (isHealing) return;
             InventoryItem medkit = inventory.items.Find(i => i.type == InventoryItem.Type.Medkit);
 
             if (medkit == null || medkit.value <= 0)
@@ -445,6 +446,7 @@ namespace Model
             chest.sector = sector;
             chest.position = position;
             chest.type = LootBox.Type.Chest;
+            Game.instance.lootboxes.Add(chest);
 
             if (View.Location.Instance != null)
                 View.Location.Instance.StageLootBox(chest);

@@ -43,6 +43,8 @@ namespace Model
 
         void Destroy()
         {
+            MessageSystem.MessageManager.UnsubscribeObject(ctx.playerController);
+            lootboxes.ForEach(MessageSystem.MessageManager.UnsubscribeObject);
         }
 
         IEnumerator StartGame()
@@ -117,6 +119,7 @@ namespace Model
             if (CharactersAlive.Count == 1 || character.isPlayer)
             {
                 State = GameState.Over;
+                ctx.locationController.End();
                 MessageSystem.MessageManager.Dispatch(this);
             }
         }

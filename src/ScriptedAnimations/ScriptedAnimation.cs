@@ -49,6 +49,7 @@ namespace ScriptedAnimations
             }
 
             OnValueChange.Invoke(InitialValue);
+            OnComplete.Invoke();
             Running = null;
         }
 

@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
@@ -24,6 +25,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static int building;
+        const int MaxSerializedDepth = 10;
 
         /// <summary>Set by Application.Quit; the host ends its loop when it reads true.</summary>
         public static bool QuitRequested;
@@ -125,18 +127,22 @@ namespace UnityEngine
         }
 
         /// <summary>Public fields of a list, array, UnityEvent or serializable class type start as
-        /// empty instances, as the engine's serializer leaves them.</summary>
-        static void InitSerialized(Component c)
+        /// empty instances, as the engine's serializer leaves them; a serializable class instance
+        /// gets its own fields filled the same way, down to MaxSerializedDepth levels.</summary>
+        static void InitSerialized(object o, int depth = 0)
         {
-            foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            foreach (var f in o.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 var t = f.FieldType;
-                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(c) != null) continue;
-                if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-                else if ((t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || typeof(UnityEventBase).IsAssignableFrom(t)
-                         || (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t != typeof(string)))
+                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(o) != null || t.IsAbstract) continue;
+                if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if ((t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || typeof(UnityEventBase).IsAssignableFrom(t))
+                    f.SetValue(o, Activator.CreateInstance(t));
+                else if (depth < MaxSerializedDepth && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && t != typeof(string))
                 {
-                    if (!t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(t));
+                    var value = t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
+                    InitSerialized(value, depth + 1);
+                    f.SetValue(o, value);
                 }
             }
         }
