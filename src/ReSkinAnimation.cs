@@ -1,7 +1,7 @@
 /*
  * After animation has run each frame, swaps every child sprite for the same-named sprite in
  * Resources/Characters/spriteSheetName. A renderer keeps its current sprite when the sheet has no
- * match.
+ * match, and one with no sprite is skipped.
  */
 using UnityEngine;
 
@@ -13,6 +13,7 @@ public class ReSkinAnimation : MonoBehaviour {
 
 		SpriteRenderer[] renderers = GetComponentsInChildren <SpriteRenderer> ();
 		foreach (SpriteRenderer renderer in renderers) {
+			if (renderer.sprite == null) continue;
 			string spriteName = renderer.sprite.name;
 
 			Sprite newSprite = System.Array.Find <Sprite> (spriteSheet, item => item.name == spriteName);

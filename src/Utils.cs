@@ -68,7 +68,7 @@ public class Utils {
 
 		Debug.Log("Removing children: " + childrenQty);
 
-		for (var i = childrenQty - 1; i > 0; i--) {
+		for (var i = childrenQty - 1; i >= 0; i--) {
 			GameObject.DestroyImmediate(transform.GetChild(i).gameObject);
 		}
 	}

@@ -22,10 +22,11 @@ namespace Tests
     {
         static readonly PointerEventData Pointer = new PointerEventData();
 
-        static bool AdReady()
+        static readonly FieldInfo Interstitial = typeof(GoogleAdsManager).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        static GoogleMobileAds.Api.InterstitialAd Ad()
         {
-            var ad = typeof(GoogleAdsManager).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GoogleAdsManager.Instance);
-            return ((GoogleMobileAds.Api.InterstitialAd)ad).IsLoaded();
+            return (GoogleMobileAds.Api.InterstitialAd)Interstitial.GetValue(GoogleAdsManager.Instance);
         }
 
         [Fact]
@@ -72,10 +73,11 @@ namespace Tests
             Host.Find<LoadScene>(l => l.ignorePointer).OnPointerClick(Pointer);
             Host.Run(0.02f);
             Assert.Equal("Test", SceneManager.GetActiveScene().name);
+            var shown = Ad();
             Host.Find<LoadScene>(l => l.showAds).OnPointerClick(Pointer);
             Host.Run(0.02f);
             Assert.Equal("Next", SceneManager.GetActiveScene().name);
-            Assert.False(AdReady());
+            Assert.False(shown.IsLoaded());
             Assert.True(GoogleAdsManager.Instance);
         }
 
@@ -88,13 +90,18 @@ namespace Tests
                 new GameObject("Later").AddComponent<UI.ShowInterstitial>().delay = 1;
             });
             Host.Run(0.5f);
-            Assert.True(AdReady());
+            var first = Ad();
+            Assert.True(first.IsLoaded());
             Host.Run(0.6f);
-            Assert.False(AdReady());
+            Assert.False(first.IsLoaded());
+            Assert.True(Ad().IsLoaded());
 
             var calls = 0;
+            var second = Ad();
             GoogleAdsManager.Instance.ShowInterstitial(() => calls++);
             Assert.Equal(1, calls);
+            Assert.False(second.IsLoaded());
+            Interstitial.SetValue(GoogleAdsManager.Instance, new GoogleMobileAds.Api.InterstitialAd("Not loaded"));
             GoogleAdsManager.Instance.ShowInterstitial(() => calls++);
             Assert.Equal(2, calls);
         }

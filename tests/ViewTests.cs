@@ -93,6 +93,7 @@ namespace Tests
                     Add<SpriteRenderer>("Sprite", Add<IncreaseSortingOrder>(name).transform).sortingOrder = 5;
                 var skin = Add<ReSkinAnimation>("Skin");
                 skin.spriteSheetName = "Red";
+                Add<SpriteRenderer>("Bare", skin.transform);
                 Add<SpriteRenderer>("Arm", skin.transform).sprite = new Sprite { name = "Arm" };
                 Add<SpriteRenderer>("Leg", skin.transform).sprite = new Sprite { name = "Leg" };
                 Add<DestroyAfterDelay>("Blood").Delay = 0.5f;
@@ -112,13 +113,15 @@ namespace Tests
             Assert.Equal(1000, orders.Last() - orders.First());
             Assert.Equal(5, orders.First() % 1000);
             var sprites = Host.Find<ReSkinAnimation>().GetComponentsInChildren<SpriteRenderer>().Select(r => r.sprite).ToList();
-            Assert.NotSame(skinned[0], sprites[0]);
-            Assert.Equal("Arm", sprites[0].name);
-            Assert.Same(skinned[1], sprites[1]);
+            Assert.NotSame(skinned[1], sprites[1]);
+            Assert.Equal("Arm", sprites[1].name);
+            Assert.Same(skinned[2], sprites[2]);
             Assert.Empty(Object.FindObjectsOfType<DestroyAfterDelay>());
             Assert.Equal(1 + 2 * Mathf.Sin(Time.time), Host.Find<View.WaveAnimation>().transform.position.y, 4);
             Assert.Equal(new[] { clip }, Host.Find<AudioSource>().playedOneShots);
             Assert.Equal(1, Host.Find<TestScript>().LevelOfSomething);
+            Utils.RemoveChildren(Host.Find<ReSkinAnimation>().transform);
+            Assert.Empty(Host.Find<ReSkinAnimation>().GetComponentsInChildren<SpriteRenderer>());
             Directory.Delete("Resources", true);
         }
 

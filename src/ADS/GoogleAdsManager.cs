@@ -3,7 +3,8 @@
  * through the static Instance. At start it loads a bottom banner and a full-screen interstitial.
  * ShowInterstitial lets callers continue their own flow afterwards. If no interstitial is loaded,
  * it runs the caller's callback immediately. Otherwise it stores the callback and shows the ad,
- * and HandleOnAdClosed invokes the stored callback when the ad closes or fails.
+ * and HandleOnAdClosed requests the next interstitial and invokes the stored callback when the ad
+ * closes or fails.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -90,6 +91,7 @@ namespace ADS
 
         public void HandleOnAdClosed(object sender, System.EventArgs args)
         {
+            RequestInterstitial();
             interstitialCallback.Invoke();
         }
     }

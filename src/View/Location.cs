@@ -82,7 +82,10 @@ namespace View
             var allCharacters = Model.Game.instance.Characters;
             var playerCharacter = allCharacters.Find(c => c.isPlayer);
             if (playerCharacter == null)
+            {
+                loaded = this.loading = false;
                 yield break;
+            }
 
             // Load new scene
             string sceneName = CurrentLocationName();
