@@ -36,9 +36,8 @@ namespace ADS
             Instance = this;
             DontDestroyOnLoad(this.gameObject);
 
-            string appId = androidApp;
             // The SDK is initialized with the app ID before either ad request is made.
-            GoogleMobileAds.Api.MobileAds.Initialize(appId);
+            GoogleMobileAds.Api.MobileAds.Initialize(androidApp);
 
             RequestBanner();
             RequestInterstitial();
@@ -46,8 +45,7 @@ namespace ADS
 
         void RequestBanner()
         {
-            string adUnitId = adsBanner;
-            bannerView = new GoogleMobileAds.Api.BannerView(adUnitId, GoogleMobileAds.Api.AdSize.Banner, GoogleMobileAds.Api.AdPosition.Bottom);
+            bannerView = new GoogleMobileAds.Api.BannerView(adsBanner, GoogleMobileAds.Api.AdSize.Banner, GoogleMobileAds.Api.AdPosition.Bottom);
 
             // Create an empty ad request.
             GoogleMobileAds.Api.AdRequest request = new GoogleMobileAds.Api.AdRequest.Builder().Build();
@@ -58,10 +56,8 @@ namespace ADS
 
         void RequestInterstitial()
         {
-            string adUnitId = adsInterstitial;
-
             // Initialize an InterstitialAd.
-            interstitial = new GoogleMobileAds.Api.InterstitialAd(adUnitId);
+            interstitial = new GoogleMobileAds.Api.InterstitialAd(adsInterstitial);
 
             // Create an empty ad request.
             GoogleMobileAds.Api.AdRequest request = new GoogleMobileAds.Api.AdRequest.Builder().Build();

@@ -433,7 +433,6 @@ namespace Model
 
         public void CreateChest()
         {
-            LootBox chest;
             foreach (var inventoryItem in Weapons)
             {
                 if (inventoryItem.weaponType != Weapon.WeaponType.Fist)
@@ -441,7 +440,7 @@ namespace Model
             }
 
 
-            chest = new LootBox(inventory);
+            var chest = new LootBox(inventory);
 
             chest.sector = sector;
             chest.position = position;

@@ -23,7 +23,7 @@ namespace UI {
 			
 		}
 
-		private new void Update () {
+		private void Update () {
 
 			var showLootInterface = type == Type.LootInterface && !Battle.ShowLootInterface;
 			

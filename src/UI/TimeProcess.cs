@@ -24,11 +24,11 @@ namespace UI {
 
 			var progress = (Time.time - StartTime) / Duration;
 
-			if ((bool) Text) {
+			if (Text) {
 				Text.text = (int)(Duration * (1f - progress))+"s";
 			}
 			
-			if ((bool) Image) {
+			if (Image) {
 				Image.fillAmount = progress;
 			}
 			

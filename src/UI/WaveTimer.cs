@@ -8,7 +8,7 @@ namespace UI {
 		public Text Text;
 		public Image BG;
 
-		private new void Update () {
+		private void Update () {
 
 			if (Text == null) return;
 			

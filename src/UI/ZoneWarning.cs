@@ -7,7 +7,7 @@ namespace UI {
 
 		public Text Text;
 
-		private new void Update() {
+		private void Update() {
 
 			var sector = Controller.Game.Instance.GetCurrentSector();
 

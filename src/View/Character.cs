@@ -53,7 +53,7 @@ namespace View {
 			IKScripts = GetComponentsInChildren<SimpleCCD>();
 			WeaponScripts = GetComponentsInChildren<Weapon>(true);
 			
-			var zones = (GetComponentsInChildren<HitZone>());
+			var zones = GetComponentsInChildren<HitZone>();
 			foreach (var hitZone in zones) {
 				hitZone.Character = character;
 			}
@@ -147,8 +147,6 @@ namespace View {
 
 			isPlayingHurt = true;
 			
-			var start = Time.time;
-
 			Colorize(HurtColor);
 			
 			while (character != null) {

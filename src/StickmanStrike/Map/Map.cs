@@ -42,16 +42,16 @@ namespace StickmanStrike.Map
 
                 var usersPos = userTeamPositions.First();
 
-                var userClone = Instantiate(UserPrefab, usersPos);
+                Instantiate(UserPrefab, usersPos);
 
                 for (var i = userTeam == Team.Left ? 1 : 0; i < leftCount; i++)
                 {
-                    var botClone = Instantiate(Utils.RandomElement(BotPrefabs), leftPositions.ElementAt(i));
+                    Instantiate(Utils.RandomElement(BotPrefabs), leftPositions.ElementAt(i));
                 }
 
                 for (var i = userTeam == Team.Right ? 1 : 0; i < rightCount; i++)
                 {
-                    var botClone = Instantiate(Utils.RandomElement(BotPrefabs), rightPositions.ElementAt(i));
+                    Instantiate(Utils.RandomElement(BotPrefabs), rightPositions.ElementAt(i));
                 }
 
                 break;

@@ -14,7 +14,7 @@ namespace View.Avatar {
 			var found = WeaponsOrigin.GetComponentsInChildren<WeaponMapper>(true).ToList()
 					.Find(w => w.type == weaponedBy);
 
-			if ((bool) found) {
+			if (found) {
 				found.gameObject.SetActive(true);
 			}
 

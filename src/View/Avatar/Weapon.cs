@@ -58,7 +58,7 @@ namespace View.Avatar {
 		
 		private float rotationToDirection(Vector3 dir) {
 			var angle = Vector3.Angle(Vector3.right, dir);
-			return ((dir.y > 0 ? angle : -angle)) + (IsFlipped ? 180 : 0);
+			return (dir.y > 0 ? angle : -angle) + (IsFlipped ? 180 : 0);
 		}
 		
 
