@@ -16,7 +16,7 @@ public class ResultScreen : MessagingBehaviour {
 	public float DeathTime;
 
 	[Subscribe]
-	private void OnCharacterChange(Model.Game game) {
+	private void OnGameModelChange(Model.Game game) {
 		Setup();
 	}
 

@@ -199,7 +199,7 @@ namespace Tests
             var output = new StringWriter();
             var console = System.Console.Out;
             System.Console.SetOut(output);
-            Controller.Game.Instance.ChangeSectorForPlayer();
+            Controller.Game.Instance.PrintAllMaps();
             System.Console.SetOut(console);
 
             Assert.Equal(16, output.ToString().Split("Map: ").Length - 1);

@@ -196,7 +196,7 @@ namespace Controller
     }
 
     [ContextMenu("Test")]
-    public void ChangeSectorForPlayer()
+    public void PrintAllMaps()
     {
       GameModel.Map.PrintAllMaps();
     }

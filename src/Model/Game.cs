@@ -87,10 +87,10 @@ namespace Model
                 while (!positionIsValid)
                 {
                     lootBox.sector = Map.RandomSector();
-                    var charactersInSector = lootboxes.Where(o => o.sector == lootBox.sector);
+                    var lootboxesInSector = lootboxes.Where(o => o.sector == lootBox.sector);
                     lootBox.position = Utils.RandomFloat(0.03f, 0.97f);
                     //check that no one standing near
-                    if (!charactersInSector.Any(o => Mathf.Abs(o.position - lootBox.position) < 0.01))
+                    if (!lootboxesInSector.Any(o => Mathf.Abs(o.position - lootBox.position) < 0.01))
                         positionIsValid = true;
                 }
 

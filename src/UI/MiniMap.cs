@@ -35,10 +35,10 @@ namespace UI {
 				return;
 			}
 
-			Sector player = Controller.Game.Instance.GameModel.Map.Sectors.Find(s => s.Id() == Controller.Game.Instance.Player().sector );
+			Sector playerSector = Controller.Game.Instance.GameModel.Map.Sectors.Find(s => s.Id() == Controller.Game.Instance.Player().sector );
 			
 			if (Content != null) {
-				Content.anchoredPosition = new Vector2(initialX - player.x * shiftUnit, initialY + player.y * shiftUnit);
+				Content.anchoredPosition = new Vector2(initialX - playerSector.x * shiftUnit, initialY + playerSector.y * shiftUnit);
 			}
 
 			var map = GetComponentInChildren<Map>();

@@ -25,15 +25,15 @@ namespace UI {
 
 		private void Update () {
 
-			var showLootInterface = type == Type.LootInterface && !Battle.ShowLootInterface;
+			var hideLootInterface = type == Type.LootInterface && !Battle.ShowLootInterface;
 			
 			
-			var show = true;
+			var tooFar = true;
 			if (View.Location.Instance != null && View.Location.Instance.playerView != null) {
-				show = (View.Location.Instance.playerView.transform.position - transform.position).magnitude > showDistance;
+				tooFar = (View.Location.Instance.playerView.transform.position - transform.position).magnitude > showDistance;
 			}
 
-			if (active == (show || showLootInterface)) {
+			if (active == (tooFar || hideLootInterface)) {
 				SetActiveForChildren(!active);
 			}
 			

@@ -151,9 +151,9 @@ namespace View {
 			
 			while (character != null) {
 
-				var lastDamageTime = Time.time - character.lastDamageTime;
+				var timeSinceDamage = Time.time - character.lastDamageTime;
 
-				var progress = lastDamageTime / 0.5f;
+				var progress = timeSinceDamage / 0.5f;
 				
 				var c = Color.Lerp(HurtColor, color, progress);
 
