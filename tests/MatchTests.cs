@@ -1,6 +1,6 @@
 /*
- * The match jobs, each run from its start through the example's "Battle" scene, with the handlers
- * called as the engine's event system would call them.
+ * What a match does, each part run from its start through the example's "Battle" scene, with
+ * the handlers called as the engine's event system would call them.
  */
 using System.Linq;
 using Controller;

@@ -1,5 +1,5 @@
 /*
- * The menu-side jobs: nickname, scene loading, ads, dialogs, version, time scale and the kill
+ * The menu side: nickname, scene loading, ads, dialogs, version, time scale and the kill
  * switch, each on an object of a scene loaded through the engine stand-in.
  */
 using System.IO;

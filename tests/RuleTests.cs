@@ -1,5 +1,5 @@
 /*
- * The rules that the match jobs rest on: the map's connections and closing, inventory limits,
+ * The rules that a match rests on: the map's connections and closing, inventory limits,
  * pickups, shooting, weapon types, bots' weapon stages, waves and zone damage, the end of the
  * match, sector changes and the helpers they use.
  */

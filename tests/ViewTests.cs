@@ -1,5 +1,5 @@
 /*
- * The view and helper jobs: cameras, the character avatar, sprite and object helpers, scripted
+ * The views and helpers: cameras, the character avatar, sprite and object helpers, scripted
  * animation, the team spawn and the map print, each on objects of a scene loaded through the
  * engine stand-in.
  */
