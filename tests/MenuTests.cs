@@ -94,10 +94,10 @@ namespace Tests
             Assert.True(first.IsLoaded());
             Host.Run(0.6f);
             Assert.False(first.IsLoaded());
-            Assert.True(Ad().IsLoaded());
+            var second = Ad();
+            Assert.True(second.IsLoaded());
 
             var calls = 0;
-            var second = Ad();
             GoogleAdsManager.Instance.ShowInterstitial(() => calls++);
             Assert.Equal(1, calls);
             Assert.False(second.IsLoaded());
